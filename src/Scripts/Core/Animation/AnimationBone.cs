@@ -1,0 +1,10 @@
+using UnityEngine;
+using Vo;
+
+namespace BeastBreaker.Animation
+{
+    public class AnimationBone : VoBehaviour
+    {
+        
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using Vo;
+
+namespace BeastBreaker.Animation
+{
+    public class AnimationSetup : VoBehaviour
+    {
+        
+        
+    }
+}
