@@ -292,6 +292,20 @@ namespace BeastBreaker
             callbacks.Add(new Callback<T1, T2>(callback));
         }
 
+        public bool Remove(Func<T1, T2, Task> callback)
+        {
+            for (int i = callbacks.Count - 1; i >= 0; i--)
+            {
+                Callback<T1, T2> cb = callbacks[i];
+                if (cb.asyncCallback == callback)
+                {
+                    callbacks.RemoveAt(i);
+                    return true;
+                }
+            }
+            return false;
+        }
+
         public bool Remove(Action<T1, T2> callback)
         {
             for (int i = callbacks.Count - 1; i >= 0; i--)
@@ -406,6 +420,34 @@ namespace BeastBreaker
         public void Add(Action<T1, T2, T3> callback)
         {
             callbacks.Add(new Callback<T1, T2, T3>(callback));
+        }
+
+        public bool Remove(Func<T1, T2, T3, Task> callback)
+        {
+            for (int i = callbacks.Count - 1; i >= 0; i--)
+            {
+                Callback<T1, T2, T3> cb = callbacks[i];
+                if (cb.asyncCallback == callback)
+                {
+                    callbacks.RemoveAt(i);
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public bool Remove(Action<T1, T2, T3> callback)
+        {
+            for (int i = callbacks.Count - 1; i >= 0; i--)
+            {
+                Callback<T1, T2, T3> cb = callbacks[i];
+                if (cb.syncCallback == callback)
+                {
+                    callbacks.RemoveAt(i);
+                    return true;
+                }
+            }
+            return false;
         }
 
         public static AsyncCallback<T1, T2, T3> operator +(AsyncCallback<T1, T2, T3> a, Func<T1, T2, T3, Task> b)

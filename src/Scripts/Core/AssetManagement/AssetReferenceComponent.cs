@@ -19,7 +19,7 @@ namespace BeastBreaker.AssetManagement
         public new AsyncOperationHandle<T> InstantiateAsync(Vector3 position, Quaternion rotation, Transform parent = null)
         {
             return UnityEngine.AddressableAssets.Addressables.ResourceManager.CreateChainOperation(
-                base.InstantiateAsync(position, Quaternion.identity, parent),
+                base.InstantiateAsync(position, rotation, parent),
                 GameObjectReady);
         }
 

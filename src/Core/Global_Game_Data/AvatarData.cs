@@ -1,0 +1,7 @@
+namespace BeastBreaker.Data
+{
+    public class AvatarData
+    {
+        public int renownLevel;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Vo
+{
+    /// <summary>
+    /// The studio's common base for its MonoBehaviours.
+    /// </summary>
+    public class VoBehaviour : MonoBehaviour
+    {
+    }
+}
