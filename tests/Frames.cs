@@ -2,11 +2,15 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in is one shared world: its tests run one at a time, on a thread with no other synchronization context.
-[assembly: CollectionBehavior(DisableTestParallelization = true, MaxParallelThreads = -1)]
+// The engine stand-in is one shared world: its tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace BeastBreaker.Tests
 {
+    /// <summary>
+    /// Plays frames. A test that starts async work plays a frame first, so that its continuations come back to the thread
+    /// that plays frames, as under Unity's synchronization context.
+    /// </summary>
     static class Frames
     {
         public const float Delta = 0.25f;
