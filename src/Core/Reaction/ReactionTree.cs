@@ -182,7 +182,7 @@ namespace BeastBreaker
         {
             onException?.Invoke(exception);
 
-            if (isResolving && currentReaction != null)
+            if (currentReaction != null)
             {
                 Debug.LogError($"(In Reaction Tree: {currentReaction.description})\n{exception}");
             }
