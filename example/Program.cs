@@ -81,7 +81,7 @@ namespace BeastBreaker.Example
             Console.WriteLine($"Using the gamepad: {devices.isUsingGamepad}, cursor visible: {Cursor.visible}, sleep timeout {Screen.sleepTimeout}");
 
             Console.WriteLine("> go to the Battle scene with data");
-            SceneTransitioner.I.TransitionToScene(SceneTransitioner.SceneID.Battle, "Ambush", 3);
+            SceneTransitioner.I.TransitionToScene(SceneTransitioner.SceneID.Battle, new SceneData("Ambush", 3));
             Play(2);
             Console.WriteLine($"Gold label gone with the old scene: {label == null}; renown still {GlobalGameData.I.avatarData.renownLevel}");
         }

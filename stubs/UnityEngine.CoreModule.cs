@@ -625,11 +625,7 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent
-        {
-            get => parentTransform;
-            set => SetParent(value, true);
-        }
+        public Transform parent => parentTransform;
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
@@ -701,8 +697,6 @@ namespace UnityEngine
             p = Quaternion.Inverse(localRotation) * (p - localPosition);
             return new Vector3(p.x / localScale.x, p.y / localScale.y, p.z / localScale.z);
         }
-
-        public int childCount => children.Count;
 
         public IEnumerator GetEnumerator()
         {
@@ -1267,7 +1261,6 @@ namespace UnityEngine.SceneManagement
     {
         internal LoadedScene loaded;
 
-        public string name => loaded?.name;
         public bool isLoaded => loaded != null && LoadedScene.loaded.Contains(loaded);
 
         public GameObject[] GetRootGameObjects()

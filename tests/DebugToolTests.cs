@@ -100,12 +100,8 @@ namespace BeastBreaker.Tests
             panel.ShowValuePopup().Then(v => value = v);
             Assert.True(popup.gameObject.activeSelf && input.isFocused);
             popup.OnButtonCick();
-            var errors = new List<string>();
-            Application.LogCallback onLog = (text, trace, type) => errors.Add(text);
-            Application.logMessageReceived += onLog;
-            input.onEndEdit.Invoke("abc");
-            Application.logMessageReceived -= onLog;
-            Assert.Equal(new[] { "Failed to parse string \"abc\"!" }, errors);
+            var errors = Frames.Logs(() => input.onEndEdit.Invoke("abc"));
+            Assert.Equal(new[] { "Error Failed to parse string \"abc\"!" }, errors);
             Assert.True(popup.gameObject.activeSelf);
             Assert.Null(value);
             input.text = "12";

@@ -82,13 +82,9 @@ namespace BeastBreaker.Tests
 
             pad.PressButton();
             pad.Disconnect();
-            var logs = new List<string>();
-            Application.LogCallback onLog = (text, trace, type) => logs.Add(text);
-            Application.logMessageReceived += onLog;
-            Frames.Play();
-            Application.logMessageReceived -= onLog;
+            var logs = Frames.Logs(() => Frames.Play());
             Assert.Null(devices.activeController);
-            Assert.Equal(new[] { "Controller disconnected." }, logs);
+            Assert.Equal(new[] { "Log Controller disconnected." }, logs);
             Assert.True(devices.isUsingMouse);
             Assert.False(devices.isGamepadConnected);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +31,25 @@ namespace BeastBreaker.Tests
                 PlayerLoop.Step(Delta);
             }
             Assert.True(done());
+        }
+
+        /// <summary>
+        /// What is logged while during runs, each as its type and first line.
+        /// </summary>
+        public static List<string> Logs(Action during)
+        {
+            var logs = new List<string>();
+            Application.LogCallback onLog = (text, trace, type) => logs.Add(type + " " + text.Split('\n')[0]);
+            Application.logMessageReceived += onLog;
+            try
+            {
+                during();
+            }
+            finally
+            {
+                Application.logMessageReceived -= onLog;
+            }
+            return logs;
         }
     }
 }

@@ -12,22 +12,6 @@ namespace BeastBreaker.Tests
 {
     public class ReactionTests
     {
-        static List<string> Logs(Action during)
-        {
-            var logs = new List<string>();
-            Application.LogCallback onLog = (text, trace, type) => logs.Add(type + " " + text.Split('\n')[0]);
-            Application.logMessageReceived += onLog;
-            try
-            {
-                during();
-            }
-            finally
-            {
-                Application.logMessageReceived -= onLog;
-            }
-            return logs;
-        }
-
         [Fact]
         public void TreeResolvesReactionsAndTheirChildrenInOrder()
         {
@@ -52,7 +36,7 @@ namespace BeastBreaker.Tests
             tree.Add(() => order.Add("d"), 1, "d");
 
             float start = Time.time;
-            var logs = Logs(() =>
+            var logs = Frames.Logs(() =>
             {
                 var resolve = tree.Resolve();
                 Frames.PlayUntil(() => resolve.IsCompleted);
@@ -84,7 +68,7 @@ namespace BeastBreaker.Tests
                 PromiseClock.WaitOneFrame().Then(() => promise.Reject(new Exception("rejected")));
                 return promise;
             }, "rejects");
-            var logs = Logs(() =>
+            var logs = Frames.Logs(() =>
             {
                 var resolveHandled = handled.Resolve(true);
                 Frames.PlayUntil(() => resolveHandled.IsCompleted);
@@ -158,7 +142,7 @@ namespace BeastBreaker.Tests
             Assert.True(coroutineEnded);
 
             string ran = null;
-            var logs = Logs(() =>
+            var logs = Frames.Logs(() =>
             {
                 Assert.False(PromiseHelpers.IsPending(null));
                 PromiseHelpers.Log("hello").Then(() => ran += "log ");

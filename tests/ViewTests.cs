@@ -118,11 +118,7 @@ namespace BeastBreaker.Tests
             Assert.Equal(new Color(1, 0.5f, 0.5f), bar.colorTargets[0].color);
             Assert.Equal(0.6f, bar.percentBar.anchorMax.x, 4);
 
-            var errors = new List<string>();
-            Application.LogCallback onLog = (text, trace, type) => errors.Add(type + " " + text);
-            Application.logMessageReceived += onLog;
-            bar.SetResource(new Resource(1));
-            Application.logMessageReceived -= onLog;
+            var errors = Frames.Logs(() => bar.SetResource(new Resource(1)));
             Assert.Equal(new[] { "Error ResourceBarView can only display resources with max values!" }, errors);
         }
 
