@@ -1,7 +1,7 @@
 namespace Vo
 {
     /// <summary>
-    /// Shakes the object it is on (WorldCamera's shaker).
+    /// The component that WorldCamera holds as its shaker. The project calls none of its members yet.
     /// </summary>
     public class VoShake : VoBehaviour
     {
