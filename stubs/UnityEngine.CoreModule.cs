@@ -215,6 +215,13 @@ namespace UnityEngine
         }
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
+        }
+    }
+
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -318,6 +325,10 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (destroyed)
+            {
+                throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+            }
             if (activeSelf != value)
             {
                 activeSelf = value;
@@ -376,6 +387,9 @@ namespace UnityEngine
         bool awoken;
         bool live;
         bool started;
+
+        // As in Unity, true once OnEnable has been sent and until OnDisable.
+        public bool isActiveAndEnabled => live;
 
         internal override void Refresh()
         {

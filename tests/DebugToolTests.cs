@@ -97,8 +97,10 @@ namespace BeastBreaker.Tests
             int? value = null;
             bool rejected = false;
 
+            Input.MoveMouse(new Vector2(1440, 810));
             panel.ShowValuePopup().Then(v => value = v);
             Assert.True(popup.gameObject.activeSelf && input.isFocused);
+            Assert.Equal(new Vector2(480, 270), ((RectTransform)input.transform.parent).anchoredPosition);
             popup.OnButtonCick();
             var errors = Frames.Logs(() => input.onEndEdit.Invoke("abc"));
             Assert.Equal(new[] { "Error Failed to parse string \"abc\"!" }, errors);
@@ -108,6 +110,12 @@ namespace BeastBreaker.Tests
             popup.gameObject.GetComponentInChildren<Button>().onClick.Invoke();
             Assert.Equal(12, value);
             Assert.False(popup.gameObject.activeSelf);
+
+            panel.ShowValuePopup().Then(first => panel.ShowValuePopup().Then(second => value = first + second));
+            popup.OnInputEndEdit("1");
+            Assert.True(popup.gameObject.activeSelf);
+            popup.OnInputEndEdit("2");
+            Assert.Equal(3, value);
 
             panel.ShowValuePopup().Catch(e => rejected = true);
             popup.Hide();
@@ -122,8 +130,10 @@ namespace BeastBreaker.Tests
             int? choice = null;
             bool rejected = false;
 
+            Input.MoveMouse(new Vector2(480, 270));
             panel.ShowChoicePopup(new[] { "Small", "Medium", "Large" }).Then(i => choice = i);
             var buttons = popup.gameObject.GetComponentsInChildren<Button>(false);
+            Assert.Equal(new Vector2(-480, -270), ((RectTransform)buttons[0].transform.parent).anchoredPosition);
             Assert.Equal(new[] { "Small", "Medium", "Large" }, System.Array.ConvertAll(buttons, b => b.GetComponentInChildren<Text>().text));
             buttons[1].onClick.Invoke();
             Assert.Equal(1, choice);

@@ -45,7 +45,7 @@ namespace BeastBreaker.Tests
 
             Assert.Equal(new[] { "a", "a.1", "b", "c", "d" }, order);
             Assert.Equal(new[] { "Log ┖ a", "Log     ┖ a.1", "Log ┖ b", "Log ┖ c", "Log ┖ d" }, logs);
-            Assert.True(Time.time - start >= 2);
+            Assert.InRange(Time.time - start, 2f, 2.75f);
             Assert.False(tree.isResolving);
         }
 
@@ -76,6 +76,11 @@ namespace BeastBreaker.Tests
             });
             Assert.Equal("rejected", heard.Message);
             Assert.Contains("Error (In Reaction Tree: rejects)", logs);
+            bool ranAfterFailure = false;
+            handled.Add(() => ranAfterFailure = true, "after the failure");
+            var resolveAgain = handled.Resolve(true);
+            Frames.PlayUntil(() => resolveAgain.IsCompleted);
+            Assert.True(ranAfterFailure);
 
             var promised = new ReactionTree();
             promised.Add((Action)(() => throw new Exception("late")), "late");

@@ -69,6 +69,36 @@ namespace BeastBreaker.Tests
             flag.Gain(2).Wait();
             Assert.True(shown.gameObject.activeSelf);
             Assert.Equal("2/5", shown.label.text);
+
+            Object.Destroy(shown.gameObject);
+            Frames.Play();
+            flag.Gain(1).Wait();
+        }
+
+        [Fact]
+        public void ViewsSetWhileDisabledListenOnlyWhileEnabled()
+        {
+            var gold = new Resource(3, 10);
+            var label = Label();
+            var text = new GameObject("Text").AddComponent<ResourceTextView>();
+            text.label = text.gameObject.AddComponent<TMP_Text>();
+            var bar = new GameObject("Bar").AddComponent<ResourceBarView>();
+            bar.percentBar = (RectTransform)new GameObject("Fill", typeof(RectTransform)).transform;
+            bar.colorTargets = new Image[0];
+            bar.gainAnimation = new ResourceBarView.ChangeAnimation { colorCurve = Blend(Red, Green) };
+
+            foreach (ResourceView view in new ResourceView[] { label, text, bar })
+            {
+                view.enabled = false;
+                view.SetResource(gold);
+                view.enabled = true;
+                view.enabled = false;
+            }
+            gold.Gain(4).Wait();
+            Frames.Play(5);
+            Assert.Equal("3/10", label.label.text);
+            Assert.Equal("<b>3</b> objects", text.label.text);
+            Assert.Equal(0.3f, bar.percentBar.anchorMax.x);
         }
 
         [Fact]

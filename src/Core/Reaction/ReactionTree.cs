@@ -44,10 +44,12 @@ namespace BeastBreaker
                     if (handleExceptions)
                     {
                         await HandleException(e);
+                        currentReaction = null;
                     }
                     else
                     {
                         promise?.Reject(e);
+                        currentReaction = null;
                         throw e;
                     }
                 }
@@ -148,11 +150,6 @@ namespace BeastBreaker
                     Log(currentReaction.description, currentReaction.context);
 
                     await currentReaction.Resolve();
-
-                    if (currentReaction.waitSeconds > 0)
-                    {
-                        await Await.Seconds(currentReaction.waitSeconds);
-                    }
                 }
                 else
                 {

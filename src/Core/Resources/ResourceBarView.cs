@@ -145,7 +145,10 @@ namespace BeastBreaker.Resources
             }
 
             this.resource = resource;
-            StartListening();
+            if (isActiveAndEnabled)
+            {
+                StartListening();
+            }
             UpdateInstant();
 
             label?.SetResource(resource);

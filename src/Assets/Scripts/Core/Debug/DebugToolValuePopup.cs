@@ -53,9 +53,10 @@ namespace BeastBreaker.DebugTools
             
             if (int.TryParse(valueString, out var value))
             {
-                promise.Resolve(value);
+                var p = promise;
                 promise = null;
                 Hide();
+                p.Resolve(value);
             }
             else
             {

@@ -68,14 +68,14 @@ namespace BeastBreaker.DebugTools
             var percent    = new Vector2(Input.mousePosition.x / Screen.width, Input.mousePosition.y / Screen.height) -
                              new Vector2(0.5f, 0.5f);
             Vector2 rtSize = (canvas.transform as RectTransform).sizeDelta;
-            return valuePopup.Show(valuePopup.transform.TransformPoint(Vector2.Scale(percent, rtSize)));
+            return valuePopup.Show(Vector2.Scale(percent, rtSize));
         }
         
         public Promise<int> ShowChoicePopup(string[] choices)
         {
             var percent = new Vector2(Input.mousePosition.x / Screen.width, Input.mousePosition.y / Screen.height) - new Vector2(0.5f, 0.5f);
             Vector2 rtSize = (canvas.transform as RectTransform).sizeDelta;
-            return choicePopup.Show(choicePopup.transform.TransformPoint(Vector2.Scale(percent, rtSize)), choices);
+            return choicePopup.Show(Vector2.Scale(percent, rtSize), choices);
         }
 
         private void OnToolViewClicked(DebugToolView toolView)

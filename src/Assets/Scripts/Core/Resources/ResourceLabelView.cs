@@ -52,6 +52,11 @@ namespace BeastBreaker.Resources
             }
         }
 
+        private void OnDestroy()
+        {
+            StopListening();
+        }
+
         private void StartListening()
         {
             if (resource == null)
@@ -126,7 +131,10 @@ namespace BeastBreaker.Resources
             }
 
             this.resource = resource;
-            StartListening();
+            if (autoActivate || isActiveAndEnabled)
+            {
+                StartListening();
+            }
             UpdateDisplay();
         }
 

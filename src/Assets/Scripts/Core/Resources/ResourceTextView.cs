@@ -104,7 +104,10 @@ namespace BeastBreaker.Resources
             }
 
             this.resource = resource;
-            StartListening();
+            if (isActiveAndEnabled)
+            {
+                StartListening();
+            }
             UpdateDisplay();
         }
 
