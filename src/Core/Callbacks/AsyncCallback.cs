@@ -264,7 +264,7 @@ namespace BeastBreaker
         }
     }
 
-    public partial class AsyncCallback<T1, T2>
+    public class AsyncCallback<T1, T2>
     {
         List<Callback<T1, T2>> callbacks;
 
@@ -394,7 +394,7 @@ namespace BeastBreaker
         }
     }
 
-    public partial class AsyncCallback<T1, T2, T3>
+    public class AsyncCallback<T1, T2, T3>
     {
         List<Callback<T1, T2, T3>> callbacks;
 
