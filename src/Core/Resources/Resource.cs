@@ -238,7 +238,7 @@ namespace BeastBreaker.Resources
         public bool isAtMax => hasMax && amount == max;
         public bool isEmpty => amount == 0;
         public bool hasMax => max >= 0;
-        public float percent => ((float)amount) / ((float)max);
+        public float percent => (float)amount / max;
         #endregion
     }
 }
