@@ -3,7 +3,6 @@ using System;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using UnityAsync;
 using UnityEngine;
 
 namespace BeastBreaker
